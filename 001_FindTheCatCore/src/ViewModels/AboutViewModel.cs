@@ -28,6 +28,7 @@ namespace FindTheCat.Core.ViewModels
             MoreApps = new MvxCommand(MoreAppsExec);
             EmailUs = new MvxCommand(EmailUsExec);
             RateThisGame = new MvxCommand(RateThisGameExec);
+            ChangeLog = new MvxCommand(ChangeLogExec);
         }
 
         #endregion
