@@ -7,7 +7,6 @@ using FindTheCat.Core.Services;
 using Android.Content.PM;
 using Android.Net;
 using Android.Widget;
-using AuditApp;
 
 namespace FindTheCat.Droid
 {

@@ -2,7 +2,6 @@ using System;
 using Android.Graphics;
 using Android.Content;
 using com.refractored.monodroidtoolkit;
-using com.refractored.monodroidtoolkit.handlers;
 using System.IO;
 using FindTheCat.Core.ViewModels;
 using System.Threading.Tasks;

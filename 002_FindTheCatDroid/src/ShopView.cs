@@ -13,6 +13,7 @@ using Android.Widget;
 using Cirrious.MvvmCross.Droid.Views;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using FindTheCat.Core;
+using FindTheCat.Core.ViewModels;
 using Cirrious.CrossCore;
 using FindTheCat.Core.Services;
 using Xamarin.InAppBilling;
@@ -244,32 +245,32 @@ namespace FindTheCat.Droid
 
         void HandleOnGetProductsError (int responseCode, Bundle ownedItems)
         {
-            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_getproducterror", "id", this.PackageName));
+            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_getproducterror", "string", this.PackageName));
             this.IsError = true;
         }
 
         void HandleOnInvalidOwnedItemsBundleReturned (Bundle ownedItems)
         {
-            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_returned", "id", this.PackageName));
+            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_returned", "string", this.PackageName));
             IsError = true;
         }
 
         void HandleOnProductPurchasedError (int responseCode, string sku)
         {
-            var f1 = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_purchaseerror", "id", this.PackageName));
+            var f1 = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_purchaseerror", "string", this.PackageName));
             this.ErrorMessage = string.Format("{0} {1}", f1, sku);
             IsError = true;
         }
 
         void HandleOnPurchaseConsumedError (int responseCode, string token)
         {
-            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_consumeerror", "id", this.PackageName));
+            this.ErrorMessage = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_consumeerror", "string", this.PackageName));
             IsError = true;
         }
 
         void HandleInAppBillingProcesingError (string message)
         {
-            var f = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_processingerror", "id", this.PackageName));
+            var f = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_processingerror", "string", this.PackageName));
             this.ErrorMessage = string.Format("{0} {1}",f, message);
             IsError = true;
         }

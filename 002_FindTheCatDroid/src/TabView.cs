@@ -16,7 +16,6 @@ using Cirrious.CrossCore;
 using FindTheCat.Core;
 using FindTheCat.Core.ViewModels;
 using FindTheCat.Core.Services;
-using AuditApp;
 
 namespace FindTheCat.Droid
 {

@@ -8,6 +8,10 @@ using Android.Graphics;
 
 namespace Android.Runtime
 {
+    public enum JniHandleOwnership
+    {
+        DoNotTransfer = 0,
+    }
 }
 
 namespace Android.Views.Animations
@@ -141,7 +145,10 @@ namespace Android.Media
             return soundID;
         }
 
-        public void Release() { sounds.Clear(); }
+        public void SetVolume(int streamID, float leftVolume, float rightVolume)
+        {
+            if (streamID > 0) Device.Print(string.Format("[sound] {0} volume {1:0.00}", sounds[streamID - 1], leftVolume));
+        }
     }
 }
 
