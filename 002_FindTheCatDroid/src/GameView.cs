@@ -277,8 +277,9 @@ namespace FindTheCat.Droid
 				else
 					soundManager.PlayMusic("catparty");
 			}
-			// This restarts a timer that OnPause stopped. A timer that never ticked is left alone.
-			if(ViewModel.SecondsElapsed>0 && !ViewModel.IsTimerRunning)
+			// This restarts a timer that OnPause stopped: the picture's countdown is still in play
+			// when the cat is neither found nor the time up.
+			if(!ViewModel.IsCatFound && !ViewModel.IsTimesUp && !ViewModel.IsTimerRunning)
 				ViewModel.StartTimer();
 		}
 		protected override void OnPause ()
@@ -320,8 +321,10 @@ namespace FindTheCat.Droid
 			// When no new image is returned, the picture, timer and progress bar are left
 			// unchanged.
 			if(filename!=null){
-				// With Max equal to LevelLength, TimeLeft maps one-to-one onto progress.
+				// With Max equal to LevelLength, TimeLeft maps one-to-one onto progress; each picture
+				// starts with a full bar.
 				progressBarTimer.Max = ViewModel.LevelLength;
+				progressBarTimer.Progress = ViewModel.LevelLength;
 				filename = filename.Substring (0, filename.LastIndexOf ('.'));
 				// The name without its extension must match a Resource.Drawable field, otherwise
 				// GetField returns null and this throws.
