@@ -88,13 +88,7 @@ namespace FindTheCat.Tests
         {
             using (var phone = new Phone())
             {
-                phone.Play();
-                for (int i = 0; i < 21; i++)
-                {
-                    phone.Tick(2);
-                    phone.TapCat();
-                    if (i < 20) phone.Do("click btnNav");
-                }
+                phone.CompleteLevel(2);
                 Assert.Equal(ViewStates.Visible, phone.View<LinearLayout>("layoutLevelCompleted").Visibility);
                 phone.Do("click btnNav");
                 Assert.Contains("#txtTotalTime \"Total Time: 40s\"", phone.Screen);

@@ -91,6 +91,18 @@ namespace FindTheCat.Tests
             Do(string.Format("tap imgCat {0} {1}", (int)p[0], (int)p[1]));
         }
 
+        /// <summary>Finds every picture of Very Easy, each after that many seconds.</summary>
+        public void CompleteLevel(int secondsPerPicture)
+        {
+            Play();
+            for (int i = 0; i < 21; i++)
+            {
+                Tick(secondsPerPicture);
+                TapCat();
+                if (i < 20) Do("click btnNav");
+            }
+        }
+
         /// <summary>Raises the game's own timer, as its one-second ticks do.</summary>
         public void Tick(int seconds)
         {
