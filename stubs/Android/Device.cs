@@ -224,7 +224,10 @@ namespace Android
             {
                 case "screen": return Screen();
                 case "click": Find<View>(parts[1]).PerformClick(); break;
-                case "text": Find<TextView>(parts[1]).Text = line.Trim().Substring(line.Trim().IndexOf(parts[1]) + parts[1].Length).Trim(); break;
+                case "text":
+                    var value = line.Substring(line.IndexOf(parts[1], line.IndexOf(parts[0]) + parts[0].Length) + parts[1].Length);
+                    Find<TextView>(parts[1]).Text = value.StartsWith(" ") ? value.Substring(1) : value;
+                    break;
                 case "progress": Find<SeekBar>(parts[1]).SetProgressFromUser(int.Parse(parts[2])); break;
                 case "select": Find<Spinner>(parts[1]).SetSelection(int.Parse(parts[2])); break;
                 case "tap": Tap(Find<View>(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]), 0); break;

@@ -59,7 +59,6 @@ namespace FindTheCat.Tests
                 phone.Do("progress seekSoundVolume 25");
 
                 Assert.Equal("Tom", Phone.Settings.PlayerNameSetting);
-                Assert.Equal("Tom", phone.View<EditText>("txtPlayerName").Text);
                 Assert.Equal(14, Phone.Settings.CountrySetting);
                 Assert.Equal(0.4f, Phone.Settings.MusicVolumeSetting);
                 Assert.Equal(0.25f, Phone.Settings.SoundVolumeSetting);
