@@ -208,9 +208,11 @@ namespace Android.Content.PM
     {
         private static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 
+        private static XDocument manifest;
+
         internal static XDocument Manifest
         {
-            get { return XDocument.Load(Path.Combine(Device.BaseDir, "Properties", "AndroidManifest.xml")); }
+            get { return manifest ?? (manifest = XDocument.Load(Path.Combine(Device.BaseDir, "Properties", "AndroidManifest.xml"))); }
         }
 
         public PackageInfo GetPackageInfo(string packageName, int flags)
@@ -263,6 +265,7 @@ namespace Android.Content.Res
     public class Resources
     {
         internal static Resources Instance = new Resources();
+        private Dictionary<string, string> strings;
 
         public class NotFoundException : Exception
         {
@@ -277,9 +280,10 @@ namespace Android.Content.Res
             var name = Device.ResourceName(id);
             if (name == null || name.Item1 != "string")
                 throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
-            return Directory.GetFiles(Path.Combine(Device.BaseDir, "Resources", "values"), "*.xml")
-                .SelectMany(f => XElement.Load(f).Elements("string"))
-                .First(e => (string)e.Attribute("name") == name.Item2).Value;
+            if (strings == null)
+                strings = Directory.GetFiles(Path.Combine(Device.BaseDir, "Resources", "values"), "*.xml")
+                    .SelectMany(f => XElement.Load(f).Elements("string")).ToDictionary(e => (string)e.Attribute("name"), e => e.Value);
+            return strings[name.Item2];
         }
 
         public string GetText(int id)

@@ -230,11 +230,12 @@ namespace Android
                     break;
                 case "progress": Find<SeekBar>(parts[1]).SetProgressFromUser(int.Parse(parts[2])); break;
                 case "select": Find<Spinner>(parts[1]).SetSelection(int.Parse(parts[2])); break;
-                case "tap": Tap(Find<View>(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]), 0); break;
+                case "tap": Tap(Find<View>(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]), Environment.TickCount64); break;
                 case "doubletap":
                     var view = Find<View>(parts[1]);
-                    Tap(view, float.Parse(parts[2]), float.Parse(parts[3]), 0);
-                    Tap(view, float.Parse(parts[2]), float.Parse(parts[3]), 100);
+                    long now = Environment.TickCount64;
+                    Tap(view, float.Parse(parts[2]), float.Parse(parts[3]), now);
+                    Tap(view, float.Parse(parts[2]), float.Parse(parts[3]), now + 100);
                     break;
                 case "tab": Find<TabHost>("android:tabhost").SetCurrentTabByTag(parts[1]); break;
                 case "dialog":
@@ -254,11 +255,8 @@ namespace Android
             return "";
         }
 
-        private static long clock;
-
-        private static void Tap(View view, float x, float y, long delay)
+        private static void Tap(View view, float x, float y, long time)
         {
-            long time = Environment.TickCount64 + (clock += delay);
             view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, x, y, time));
             view.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, x, y, time + 10));
         }

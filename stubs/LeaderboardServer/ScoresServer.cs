@@ -95,7 +95,6 @@ namespace FindTheCat.LeaderboardServer
                 switch (values["id"])
                 {
                     case "add":
-                        int.Parse(values["score"]);
                         scores.Add(values);
                         return "OK";
                     case "view":
