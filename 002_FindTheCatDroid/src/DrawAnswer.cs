@@ -89,16 +89,16 @@ namespace FindTheCat.Droid
         {
             var options = await getBitmapOptionsOfImageAsync (imageId);
 
-            // The previous display bitmap is recycled before it is replaced, so repeated draws do
-            // not keep earlier copies alive.
-            if (bitmapToDisplay != null) 
-            {
-                bitmapToDisplay.Recycle ();
-                bitmapToDisplay = null;
-            }
-
+            var previous = bitmapToDisplay;
             bitmapToDisplay = await loadScaledDownBitmapForDisplayAsync (options, 200, 200);
             imageView.SetImageBitmap (bitmapToDisplay);
+
+            // The previous display bitmap is recycled once it is replaced, so repeated draws do
+            // not keep earlier copies alive and the view never draws a recycled one.
+            if (previous != null) 
+            {
+                previous.Recycle ();
+            }
         }
 
         private async Task<BitmapFactory.Options> getBitmapOptionsOfImageAsync(int resId)

@@ -248,6 +248,7 @@ namespace FindTheCat.Droid
 		protected override void OnStart ()
 		{
 			base.OnStart ();		
+			imageView = FindViewById <ScaleImageView> (Resource.Id.imgCat);
 			// These are subscribed in OnStart and removed in OnStop, so a stopped activity never
 			// reacts to model changes.
 			ViewModel.PropertyChanged+=handlePropertyChanged;		
@@ -260,8 +261,8 @@ namespace FindTheCat.Droid
 			ViewModel.PropertyChanged-=handlePropertyChanged;
 			leaderboards.PropertyChanged -= leaderboards_PropertyChanged;
 			Flurry.Analytics.FlurryAgent.OnEndSession(this);
-			// The IsCatFound handler looks the view up again, and the size handlers' try/catch
-			// absorbs the null.
+			// OnStart looks the view up again; until then the size handlers' try/catch absorbs the
+			// null.
 			imageView = null;
 		}
 		protected override void OnResume ()
@@ -299,6 +300,8 @@ namespace FindTheCat.Droid
 			// across stop and start.
 			ViewModel.DisposeTimer();
 			soundManager.DisposeAllMusic();
+			if(adView!=null)
+				adView.Destroy();
 		}
 		#region All Purpose Methods
 		void loadAllMusic(){
@@ -311,6 +314,8 @@ namespace FindTheCat.Droid
 		void restartLevel(){
 			soundManager.PauseMusic("catparty");
 			ViewModel.RestartLevel();
+			// kitty_wins shares its bitmap with the resource cache, so it is detached, not recycled.
+			imageView.SetImageDrawable(null);
 			setImageView();
 			soundManager.PlayMusic("sneakycat");
 		}

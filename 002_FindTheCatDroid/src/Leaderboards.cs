@@ -54,16 +54,18 @@ namespace FindTheCat.Droid
 			HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
 			try
 			{
-				HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar);
-				if (response.StatusCode == HttpStatusCode.OK)
+				using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar))
 				{
-					IsErrorSubmitting = false;
-					IsSubmittingScore = false;
-				}
-				else
-				{
-					IsErrorSubmitting = true;
-					IsSubmittingScore = false;
+					if (response.StatusCode == HttpStatusCode.OK)
+					{
+						IsErrorSubmitting = false;
+						IsSubmittingScore = false;
+					}
+					else
+					{
+						IsErrorSubmitting = true;
+						IsSubmittingScore = false;
+					}
 				}
 			}
 			catch
@@ -140,16 +142,18 @@ namespace FindTheCat.Droid
 			HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
 			try
 			{
-				HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar);
-				if (response.StatusCode == HttpStatusCode.OK)
+				using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(ar))
 				{
-					IsErrorUpdating = false;
-					IsServerUpdating = false;
-				}
-				else
-				{
-					IsErrorUpdating = true;
-					IsServerUpdating = false;
+					if (response.StatusCode == HttpStatusCode.OK)
+					{
+						IsErrorUpdating = false;
+						IsServerUpdating = false;
+					}
+					else
+					{
+						IsErrorUpdating = true;
+						IsServerUpdating = false;
+					}
 				}
 			}
 			catch

@@ -266,6 +266,8 @@ namespace Android.Content.Res
     {
         internal static Resources Instance = new Resources();
         private Dictionary<string, string> strings;
+        // Like the host's drawable cache: every drawable of one resource shares one bitmap.
+        private readonly Dictionary<int, Android.Graphics.Bitmap> drawables = new Dictionary<int, Android.Graphics.Bitmap>();
 
         public class NotFoundException : Exception
         {
@@ -298,7 +300,8 @@ namespace Android.Content.Res
 
         public Drawable GetDrawable(int id)
         {
-            return new BitmapDrawable(Android.Graphics.BitmapFactory.DecodeResource(this, id));
+            if (!drawables.ContainsKey(id)) drawables[id] = Android.Graphics.BitmapFactory.DecodeResource(this, id);
+            return new BitmapDrawable(drawables[id]);
         }
 
         /// <summary>"@string/name" gives that string; other text is returned as it is.</summary>

@@ -57,6 +57,7 @@ namespace Android
             lock (Log) Log.Clear();
             Errors.Clear();
             Xamarin.InAppBilling.BillingStore.Reset();
+            Android.Content.Res.Resources.Instance = new Android.Content.Res.Resources();
             Directory.CreateDirectory(DataDir);
             ui = new UiThread();
             Run(() =>
@@ -104,8 +105,16 @@ namespace Android
         /// <summary>Waits until the UI queue has drained (posted continuations included).</summary>
         public static void Settle()
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 3 || ui.Pending > 0; i++)
                 Run(() => { });
+        }
+
+        /// <summary>Draws the top screen's pictures, as the host does between messages: a recycled bitmap throws.</summary>
+        private static void DrawFrame()
+        {
+            foreach (var image in All(Top?.ContentView).OfType<ImageView>())
+                if (image.Drawable is Android.Graphics.Drawables.BitmapDrawable b && b.Bitmap != null && b.Bitmap.IsRecycled)
+                    throw new InvalidOperationException("Canvas: trying to use a recycled bitmap");
         }
 
         #region Activities
@@ -243,8 +252,8 @@ namespace Android
                     dialog.Press(parts[1] == "positive");
                     break;
                 case "back": Top?.OnBackPressed(); break;
-                case "pause": Top?.PerformPause(); break;
-                case "resume": Top?.PerformResume(); break;
+                case "pause": Top?.PerformPause(); Top?.PerformStop(); break;
+                case "resume": Top?.PerformRestart(); Top?.PerformResume(); break;
                 case "shot":
                     var bitmap = ((Android.Graphics.Drawables.BitmapDrawable)Find<ImageView>(parts[1]).Drawable).Bitmap;
                     using (var file = File.Create(parts[2]))
@@ -309,6 +318,7 @@ namespace Android
         {
             private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
             public readonly Thread Thread;
+            public int Pending { get { return queue.Count; } }
 
             public UiThread()
             {
@@ -320,14 +330,15 @@ namespace Android
             {
                 SetSynchronizationContext(this);
                 foreach (var action in queue.GetConsumingEnumerable())
-                {
-                    try { action(); }
-                    catch (Exception e)
+                    foreach (var step in new Action[] { DrawFrame, action })
                     {
-                        Errors.Add(e);
-                        Print("[error] " + e.GetBaseException().Message);
+                        try { step(); }
+                        catch (Exception e)
+                        {
+                            Errors.Add(e);
+                            Print("[error] " + e.GetBaseException().Message);
+                        }
                     }
-                }
             }
 
             public override void Post(SendOrPostCallback d, object state)

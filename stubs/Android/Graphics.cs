@@ -155,16 +155,19 @@ namespace Android.Graphics
             return Decode(File.ReadAllBytes(Android.Device.ResourceFile(id)), opts, scale);
         }
 
-        public static Task<Bitmap> DecodeResourceAsync(Resources res, int id, Options opts)
+        /// <summary>Completes later, as on the host: the caller's continuation runs as a message of its own.</summary>
+        public static async Task<Bitmap> DecodeResourceAsync(Resources res, int id, Options opts)
         {
-            return Task.FromResult(DecodeResource(res, id, opts));
+            await Task.Yield();
+            return DecodeResource(res, id, opts);
         }
 
-        public static Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts)
+        public static async Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length, Options opts)
         {
+            await Task.Yield();
             var bytes = new byte[length];
             Array.Copy(data, offset, bytes, 0, length);
-            return Task.FromResult(Decode(bytes, opts, 1f));
+            return Decode(bytes, opts, 1f);
         }
 
         private static Bitmap Decode(byte[] bytes, Options opts, float scale)

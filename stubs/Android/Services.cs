@@ -56,6 +56,7 @@ namespace Android.Gms.Ads
 
         public void Resume() { Device.Print("[ad] banner resume"); }
         public void Pause() { Device.Print("[ad] banner pause"); }
+        public void Destroy() { Device.Print("[ad] banner destroy"); }
 
         public override string Describe() { return base.Describe() + " banner " + AdUnitId; }
     }

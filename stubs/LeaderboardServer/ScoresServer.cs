@@ -39,6 +39,9 @@ namespace FindTheCat.LeaderboardServer
 
         public int Port { get; private set; }
 
+        /// <summary>Connections accepted; a client that closes its responses reuses one (keep-alive, as a web server does).</summary>
+        public int Connections { get; private set; }
+
         public static void Main(string[] args)
         {
             using (var server = new ScoresServer(args.Length > 0 ? int.Parse(args[0]) : 8080))
@@ -55,6 +58,7 @@ namespace FindTheCat.LeaderboardServer
                 TcpClient client;
                 try { client = await listener.AcceptTcpClientAsync(); }
                 catch (Exception) { return; }
+                Connections++;
                 _ = Task.Run(() => Serve(client));
             }
         }
@@ -65,20 +69,23 @@ namespace FindTheCat.LeaderboardServer
             using (var stream = client.GetStream())
             {
                 var reader = new StreamReader(stream, Encoding.ASCII);
-                var requestLine = reader.ReadLine() ?? "";
-                while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-                int status = 200;
-                string body;
-                try { body = Answer(requestLine.Split(' ')[1]); }
-                catch (Exception e)
+                string requestLine;
+                while ((requestLine = reader.ReadLine()) != null)
                 {
-                    status = 400;
-                    body = e.Message;
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    int status = 200;
+                    string body;
+                    try { body = Answer(requestLine.Split(' ')[1]); }
+                    catch (Exception e)
+                    {
+                        status = 400;
+                        body = e.Message;
+                    }
+                    var bytes = Encoding.UTF8.GetBytes(body);
+                    var head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: application/json\r\nContent-Length: {2}\r\n\r\n", status, status == 200 ? "OK" : "Bad Request", bytes.Length);
+                    stream.Write(Encoding.ASCII.GetBytes(head));
+                    stream.Write(bytes);
                 }
-                var bytes = Encoding.UTF8.GetBytes(body);
-                var head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: application/json\r\nContent-Length: {2}\r\nConnection: close\r\n\r\n", status, status == 200 ? "OK" : "Bad Request", bytes.Length);
-                stream.Write(Encoding.ASCII.GetBytes(head));
-                stream.Write(bytes);
             }
         }
 

@@ -6,7 +6,9 @@ using Android;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
+using System.Reflection;
 using Cirrious.CrossCore;
+using FindTheCat.Droid;
 using FindTheCat.Core.Services;
 using SkiaSharp;
 using Xamarin.InAppBilling;
@@ -49,6 +51,11 @@ namespace FindTheCat.Tests
                 image.ImageMatrix.GetValues(after);
                 Assert.True(after[Matrix.MscaleX] > before[Matrix.MscaleX]);
 
+                var drawAnswer = (DrawAnswer)typeof(GameView).GetField("drawAnswer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Device.Top);
+                Device.Run(() => drawAnswer.DrawOval());
+                Device.Settle();
+                Assert.Empty(Device.Errors);
+
                 phone.Do("click btnNav");
                 Assert.Contains("#txtLevelProgress \"Very Easy 2/21\"", phone.Screen);
                 Assert.Equal(5, phone.Game.TotalTime);
@@ -80,6 +87,10 @@ namespace FindTheCat.Tests
                 Assert.Equal(ViewStates.Invisible, phone.View<TextView>("txtKittyWins").Visibility);
                 Assert.NotEqual(order, phone.Game.LevelFileNames);
                 Assert.Equal(order.OrderBy(n => n), phone.Game.LevelFileNames.OrderBy(n => n));
+
+                phone.Tick(61);
+                Assert.Contains("#imgCat image=kitty_wins", phone.Screen);
+                Assert.Empty(Device.Errors);
             }
         }
 
@@ -91,7 +102,7 @@ namespace FindTheCat.Tests
                 phone.CompleteLevel(2);
                 Assert.Equal(ViewStates.Visible, phone.View<LinearLayout>("layoutLevelCompleted").Visibility);
                 phone.Do("click btnNav");
-                Assert.Contains("#txtTotalTime \"Total Time: 40s\"", phone.Screen);
+                Assert.Contains("#txtTotalTime \"Total Time: 42s\"", phone.Screen);
                 Assert.True(phone.Saw("[ad] interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown"));
                 Assert.Equal(1, Phone.Settings.AllowedLevelSetting);
 
@@ -203,10 +214,19 @@ namespace FindTheCat.Tests
                 Assert.True(phone.Game.IsTimerRunning);
                 Assert.True(phone.Saw("[music] sneakycat play"));
 
+                phone.Tick(2);
                 phone.TapCat();
                 phone.Do("pause");
                 phone.Do("resume");
                 Assert.False(phone.Game.IsTimerRunning);
+
+                phone.Do("click btnNav");
+                Assert.Contains("\"Very Easy 2/21\"", phone.Screen);
+                phone.Do("pause");
+                phone.Do("resume");
+                phone.Tick(61);
+                Assert.Contains("#imgCat image=kitty_wins", phone.Screen);
+                Assert.Empty(Device.Errors);
             }
         }
 

@@ -19,6 +19,8 @@ namespace FindTheCat.Tests
     {
         public const int Width = 480, Height = 800;
         private readonly bool keepData;
+        /// <summary>One proxy for the process, as the device has: its requests share one connection pool.</summary>
+        private static readonly WebProxy proxy = new WebProxy();
 
         public Phone(float density = 1f, bool network = true, string dataDir = null, int width = Width, int height = Height, int scoresPort = 0)
         {
@@ -28,7 +30,8 @@ namespace FindTheCat.Tests
             Device.NetworkUp = network;
             Device.ScreenWidth = width;
             Device.ScreenHeight = height;
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + (scoresPort == 0 ? ClosedPort() : scoresPort));
+            proxy.Address = new Uri("http://127.0.0.1:" + (scoresPort == 0 ? ClosedPort() : scoresPort));
+            WebRequest.DefaultWebProxy = proxy;
             Device.Start(typeof(Setup).Assembly);
         }
 

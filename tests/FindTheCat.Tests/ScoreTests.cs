@@ -21,17 +21,25 @@ namespace FindTheCat.Tests
     {
         private static string deviceId;
 
-        private static void SubmitAs(int port, string data, string name, int country, int secondsPerPicture)
+        private static void SubmitAs(ScoresServer server, string data, string name, int country, int secondsPerPicture)
         {
-            using (var phone = new Phone(dataDir: data, scoresPort: port))
+            using (var phone = new Phone(dataDir: data, scoresPort: server.Port))
             {
                 deviceId = Phone.Settings.DeviceIDSetting;
                 Phone.Settings.PlayerNameSetting = name;
                 Phone.Settings.CountrySetting = country;
                 phone.CompleteLevel(secondsPerPicture);
+                int connections = server.Connections;
                 phone.Do("click btnSubmitScore");
                 phone.WaitFor(() => Device.Dialog != null);
                 Assert.Contains("[dialog] Score sent | Your time is on the leaderboard. | [OK]", phone.Screen);
+
+                phone.Do("dialog positive");
+                phone.Do("click btnLevelCompleted");
+                phone.Do("back");
+                phone.Do("click btnLeaderboards");
+                phone.WaitFor(() => phone.Screen.Contains("#txtName \"" + name + "\""));
+                Assert.InRange(server.Connections, connections, connections + 1);
             }
         }
 
@@ -42,9 +50,9 @@ namespace FindTheCat.Tests
             var dataB = dataA + "b";
             using (var server = new ScoresServer(0))
             {
-                SubmitAs(server.Port, dataA, "Ann", 14, 3);
-                Assert.Equal("id=add&name=Ann&score=60&level=0&country=14&deviceid=" + deviceId, server.Requests.Last());
-                SubmitAs(server.Port, dataB, "Bob", 0, 1);
+                SubmitAs(server, dataA, "Ann", 14, 3);
+                Assert.Contains("id=add&name=Ann&score=63&level=0&country=14&deviceid=" + deviceId, server.Requests);
+                SubmitAs(server, dataB, "Bob", 0, 1);
 
                 using (var phone = new Phone(dataDir: dataB, scoresPort: server.Port))
                 {
@@ -56,13 +64,13 @@ namespace FindTheCat.Tests
                     Assert.Contains("#txtNo \"1\"", rows[0]);
                     Assert.Contains("#txtName \"Bob\"", rows[0]);
                     Assert.Contains("#imgFlag image=flag_0", rows[0]);
-                    Assert.Contains("#txtScore \"20s\"", rows[0]);
+                    Assert.Contains("#txtScore \"21s\"", rows[0]);
                     Assert.DoesNotContain("background", rows[1].Split('\n')[0]);
                     Assert.Contains("#imgFlag image=flag_14", rows[1]);
-                    Assert.Contains("#txtScore \"1:00m\"", rows[1]);
+                    Assert.Contains("#txtScore \"1:03m\"", rows[1]);
 
                     phone.Do("tab easy");
-                    phone.WaitFor(() => server.Requests.Last() == "id=view&level=1");
+                    phone.WaitFor(() => server.Requests.Last() == "id=view&level=1" && !Mvx.Resolve<Core.Services.ILeaderboards>().IsGettingScore);
                     Assert.Contains("#txtLevelName \"Easy\"", phone.Screen);
                     Assert.DoesNotContain("#scoreRow", phone.Screen);
                     phone.Do("back");
@@ -70,6 +78,7 @@ namespace FindTheCat.Tests
                     phone.Do("click btnOptions");
                     phone.Do("text txtPlayerName Bea");
                     phone.Do("select countrySpinner 5");
+                    int connections = server.Connections;
                     phone.Do("click btnUpdate");
                     phone.WaitFor(() => Device.Dialog != null);
                     Assert.Contains("[dialog] Player updated", phone.Screen);
@@ -79,6 +88,7 @@ namespace FindTheCat.Tests
                     phone.Do("click btnLeaderboards");
                     phone.WaitFor(() => phone.Screen.Contains("#txtName \"Bea\""));
                     Assert.Contains("#imgFlag image=flag_5", phone.Screen);
+                    Assert.Equal(connections, server.Connections);
                 }
             }
             System.IO.Directory.Delete(dataA, true);

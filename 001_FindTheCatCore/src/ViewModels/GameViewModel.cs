@@ -513,6 +513,9 @@ namespace FindTheCat.Core.ViewModels
 				if (this.isLevelCompleted != value)
 				{
 					this.isLevelCompleted = value;
+					// No next image follows the final one, so its seconds are banked here.
+					if (value)
+						this.TotalTime += this.SecondsElapsed;
 					this.RaisePropertyChanged(() => this.IsLevelCompleted);
 				}
 			}

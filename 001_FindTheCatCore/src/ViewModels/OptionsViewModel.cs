@@ -21,8 +21,8 @@ namespace FindTheCat.Core.ViewModels
         private ILeaderboards leaderboards;
         private ISoundManager soundManager;
         /// <summary>
-        /// Local mirror of leaderboards.IsServerUpdating. It starts false and changes only through
-        /// the service's change event; it is not read from the service at construction.
+        /// Local mirror of leaderboards.IsServerUpdating. It is read from the service at
+        /// construction and then changes through the service's change event.
         /// </summary>
         private bool isServerUpdating;
         /// <summary>
@@ -282,6 +282,7 @@ namespace FindTheCat.Core.ViewModels
             // leaderboards; subscribing first would throw NullReferenceException.
             settings = Mvx.Resolve<IGameSettings>();
             leaderboards = Mvx.Resolve<ILeaderboards>();
+            isServerUpdating = leaderboards.IsServerUpdating;
 
             // The command can only run after the constructor returns and a view binds it, so
             // soundManager, resolved on the next line, is always set before UpdateServerExec uses
