@@ -13,7 +13,7 @@ namespace FindTheCat.Core
         #region Fileds
 
         private VeryEasyViewModel _veryEasy;
-        private EasyViewModel _Easy;
+        private EasyViewModel _easy;
         private MediumViewModel _medium;
         private HardViewModel _hard;
         private InsaneViewModel _insane;
@@ -55,10 +55,10 @@ namespace FindTheCat.Core
 
         public EasyViewModel Easy
         {
-            get { return _Easy; }
+            get { return _easy; }
             set
             {
-                _Easy = value;
+                _easy = value;
                 RaisePropertyChanged(() => Easy);
             }
         }

@@ -60,7 +60,7 @@ namespace FindTheCat.Droid
             set { preferences.Edit().PutInt("SelectedLevel", value).Commit(); }
         }
 
-        public bool IsNameAskedsetting
+        public bool IsNameAskedSetting
         {
             get { return preferences.GetBoolean("IsNameAsked", false); }
             set { preferences.Edit().PutBoolean("IsNameAsked", value).Commit(); }

@@ -57,7 +57,7 @@ namespace FindTheCat.Droid
 
 		ProgressBar progressBarTimer;
 
-		CelebGame.Droid.Ads.InterstitialListerner intlistener = null;
+		CelebGame.Droid.Ads.InterstitialListener interstitialListener = null;
 		Android.Gms.Ads.InterstitialAd finalAd;
 
 		protected override void OnCreate (Bundle bundle)
@@ -152,9 +152,9 @@ namespace FindTheCat.Droid
 		}
 		void createInterstitial(){
 			if (settings.IsAdsVisibleSetting && isConnected ()) {		
-				finalAd = CelebGame.Droid.Ads.AdWrapper.ConstructFullPageAdd (this, "YOUR_INTERSTITIAL_AD_UNIT_ID");						
-				intlistener = new CelebGame.Droid.Ads.InterstitialListerner ();
-				finalAd.AdListener = intlistener;
+				finalAd = CelebGame.Droid.Ads.AdWrapper.ConstructFullPageAd (this, "YOUR_INTERSTITIAL_AD_UNIT_ID");						
+				interstitialListener = new CelebGame.Droid.Ads.InterstitialListener ();
+				finalAd.AdListener = interstitialListener;
 				CelebGame.Droid.Ads.AdWrapper.CustomBuild (finalAd);
 			}
 		}

@@ -39,8 +39,8 @@ namespace FindTheCat.Droid
 			IsErrorSubmitting = false;
 			IsSubmittingScore = true;
 
-			string decryptedData = String.Format("secret={0}&id=add&name={1}&score={2}&level={3}&country={4}&deviceid={5}", secret, settings.PlayerNameSetting, currentScore, currentLevel, settings.CountrySetting, settings.DeviceIDSetting);
-			string encryptedData = Crypto.AES_encrypt(decryptedData);
+			string plainData = String.Format("secret={0}&id=add&name={1}&score={2}&level={3}&country={4}&deviceid={5}", secret, settings.PlayerNameSetting, currentScore, currentLevel, settings.CountrySetting, settings.DeviceIDSetting);
+			string encryptedData = Crypto.AES_encrypt(plainData);
 			encryptedData = Uri.EscapeDataString(encryptedData);
 
 			Uri uri = new Uri(String.Format("{0}{1}", scorePath, encryptedData));
@@ -81,8 +81,8 @@ namespace FindTheCat.Droid
 			IsErrorGettingScore = false;
 			IsGettingScore = true;
 
-			string decryptedData = String.Format("secret={0}&id=view&level={1}", secret, currentLevel);
-			string encryptedData = Crypto.AES_encrypt(decryptedData);
+			string plainData = String.Format("secret={0}&id=view&level={1}", secret, currentLevel);
+			string encryptedData = Crypto.AES_encrypt(plainData);
 			encryptedData = Uri.EscapeDataString(encryptedData);
 
 			Uri uri = new Uri(String.Format("{0}{1}", scorePath, encryptedData));
@@ -128,8 +128,8 @@ namespace FindTheCat.Droid
 			IsErrorUpdating = false;
 			IsServerUpdating = true;
 
-			string decryptedData = String.Format("secret={0}&id=update&name={1}&country={2}&deviceid={3}", secret, settings.PlayerNameSetting, settings.CountrySetting, settings.DeviceIDSetting);
-			string encryptedData = Crypto.AES_encrypt(decryptedData);
+			string plainData = String.Format("secret={0}&id=update&name={1}&country={2}&deviceid={3}", secret, settings.PlayerNameSetting, settings.CountrySetting, settings.DeviceIDSetting);
+			string encryptedData = Crypto.AES_encrypt(plainData);
 			encryptedData = Uri.EscapeDataString(encryptedData);
 
 			Uri uri = new Uri(String.Format("{0}{1}", scorePath, encryptedData));

@@ -66,7 +66,7 @@ namespace FindTheCat.Droid
 
             Button btnBuyNoAds = (Button) this.FindViewById(Resource.Id.btnBuyNoAds);
             Button btnBuyAnswer = (Button) this.FindViewById(Resource.Id.btnBuyAnswer);
-            Button btnBuySurpriseBox = (Button) this.FindViewById(Resource.Id.btnBuySurpriseBox);
+            Button btnRestorePurchases = (Button) this.FindViewById(Resource.Id.btnBuySurpriseBox);
 
             // These product ids must match the ids queried in getInventory and compared in the
             // purchase handlers, or BuyItem finds no product and does nothing.
@@ -79,7 +79,7 @@ namespace FindTheCat.Droid
                 BuyItem("findthecat.answer");
             };
             // This runs the restore of owned purchases; nothing is bought here.
-            btnBuySurpriseBox.Click += (sender, e) => {
+            btnRestorePurchases.Click += (sender, e) => {
                 soundManager.PlaySound("click");
                 UpdatePurchasedItems();
             };
@@ -220,9 +220,9 @@ namespace FindTheCat.Droid
             }
             else
             {
-                string dialoTitle = "dialogtitle_purchase_restorefail";
+                string dialogTitle = "dialogtitle_purchase_restorefail";
                 string dialogMsg = "dialogmessage_purchase_restorefail";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialoTitle, "OK");
+                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
         }
 
@@ -257,8 +257,8 @@ namespace FindTheCat.Droid
 
         void HandleOnProductPurchasedError (int responseCode, string sku)
         {
-            var f1 = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_purchaseerror", "string", this.PackageName));
-            this.ErrorMessage = string.Format("{0} {1}", f1, sku);
+            var errorText = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_purchaseerror", "string", this.PackageName));
+            this.ErrorMessage = string.Format("{0} {1}", errorText, sku);
             IsError = true;
         }
 
@@ -270,8 +270,8 @@ namespace FindTheCat.Droid
 
         void HandleInAppBillingProcesingError (string message)
         {
-            var f = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_processingerror", "string", this.PackageName));
-            this.ErrorMessage = string.Format("{0} {1}",f, message);
+            var errorText = this.Resources.GetText(this.Resources.GetIdentifier("alert_iap_processingerror", "string", this.PackageName));
+            this.ErrorMessage = string.Format("{0} {1}", errorText, message);
             IsError = true;
         }
 
@@ -308,9 +308,9 @@ namespace FindTheCat.Droid
             {
                 settings.IsAdsVisibleSetting = false;
 
-                string dialoTitle = "dialogtitle_purchase_removeads";
+                string dialogTitle = "dialogtitle_purchase_removeads";
                 string dialogMsg = "dialogmessage_purchase_removeads";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialoTitle, "OK");
+                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
         }
 
@@ -336,9 +336,9 @@ namespace FindTheCat.Droid
                 Console.WriteLine("ConsumePurchase() successful");
                 ProductId = purchase.ProductId;
 
-                string dialoTitle = "dialogtitle_purchase_removeads";
+                string dialogTitle = "dialogtitle_purchase_removeads";
                 string dialogMsg = "dialogmessage_purchase_consumable";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialoTitle, "OK");
+                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
             else 
             {

@@ -19,7 +19,7 @@ namespace FindTheCat.Core.Services
 
 		int SelectedLevelSetting { get; set; }
 
-		bool IsNameAskedsetting { get; set; }
+		bool IsNameAskedSetting { get; set; }
 
 		bool IsAdsVisibleSetting { get; set; }
 

@@ -121,7 +121,7 @@ namespace FindTheCat.Core.ViewModels
 		/// Hints spend one stored answer and only work while the timer runs; after time is up the
 		/// button just clicks.
 		/// </summary>
-		private async void setBtnAnswer()
+		private async void useAnswer()
 		{
 			var sound = "click";
 			this.soundManager.PlaySound(sound);
@@ -147,10 +147,10 @@ namespace FindTheCat.Core.ViewModels
 				}
 				else
 				{
-					string acceptButton = "dialogtitle_game_noanswer";
+					string title = "dialogtitle_game_noanswer";
 					string message = "dialogmessage_game_noanswer";
 
-					Mvx.Resolve<IUserInteraction>().Alert(message, null, acceptButton, "OK");
+					Mvx.Resolve<IUserInteraction>().Alert(message, null, title, "OK");
 				}
 			}
 		}
@@ -158,7 +158,7 @@ namespace FindTheCat.Core.ViewModels
 		public IMvxCommand BtnAnswer { get; protected set; }
 		protected void BtnAnswerExec()
 		{
-			this.setBtnAnswer();
+			this.useAnswer();
 		}
 
 		/// <summary>
@@ -231,12 +231,12 @@ namespace FindTheCat.Core.ViewModels
 					this.secondsElapsed = value;
 					// Negative means the level length has been passed, e.g. length 30 and 31 ticks
 					// gives -1, shown as 0 with time up.
-					var temp = this.LevelLength - this.secondsElapsed;
+					var remaining = this.LevelLength - this.secondsElapsed;
 
-					if (temp >= 0)
+					if (remaining >= 0)
 					{
 						//Time Left
-						this.TimeLeft = temp;
+						this.TimeLeft = remaining;
 					}
 					else
 					{

@@ -46,35 +46,35 @@ namespace FindTheCat.Core.ViewModels
 
 		protected void BtnVeryEasyClickExec()
 		{
-			this.allowedLevel(0);
+			this.selectLevel(0);
 		}
 
 		public IMvxCommand BtnEasyClick { get; protected set; }
 
 		protected void BtnEasyClickExec()
 		{
-			this.allowedLevel(1);
+			this.selectLevel(1);
 		}
 
 		public IMvxCommand BtnMediumClick { get; protected set; }
 
 		protected void BtnMediumClickExec()
 		{
-			this.allowedLevel(2);
+			this.selectLevel(2);
 		}
 
 		public IMvxCommand BtnHardClick { get; protected set; }
 
 		protected void BtnHardClickExec()
 		{
-			this.allowedLevel(3);
+			this.selectLevel(3);
 		}
 
 		public IMvxCommand BtnInsaneClick { get; protected set; }
 
 		protected void BtnInsaneClickExec()
 		{
-			this.allowedLevel(4);
+			this.selectLevel(4);
 		}
 		#endregion
 
@@ -82,7 +82,7 @@ namespace FindTheCat.Core.ViewModels
 		/// async void because a command handler cannot await; failures in the dialog are not
 		/// observed by the caller.
 		/// </summary>
-		private async void allowedLevel(int level)
+		private async void selectLevel(int level)
 		{
 			this.soundManager.PlaySound("click");
 

@@ -6,7 +6,7 @@ namespace CelebGame.Droid.Ads
 {
     public static class AdWrapper
     {
-        public static InterstitialAd ConstructFullPageAdd(Context context, string adUnitId)
+        public static InterstitialAd ConstructFullPageAd(Context context, string adUnitId)
         {
             var ad = new InterstitialAd(context);
             ad.AdUnitId = adUnitId;
@@ -28,7 +28,7 @@ namespace CelebGame.Droid.Ads
         }
     }
 
-    public class InterstitialListerner : AdListener
+    public class InterstitialListener : AdListener
     {
     }
 }
