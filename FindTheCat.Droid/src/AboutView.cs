@@ -37,14 +37,14 @@ namespace FindTheCat.Droid
 
             //Flurry
             Flurry.Analytics.FlurryAgent.SetLogEnabled(true);
-            Flurry.Analytics.FlurryAgent.Init(this, "YOUR_FLURRY_API_KEY");
+            Flurry.Analytics.FlurryAgent.Init(this, Constants.FlurryID);
         }
 
         protected override void OnStart()
         {
             base.OnStart();
 
-            Flurry.Analytics.FlurryAgent.OnStartSession(this, "YOUR_FLURRY_API_KEY");
+            Flurry.Analytics.FlurryAgent.OnStartSession(this, Constants.FlurryID);
         }
 
         protected override void OnStop()

@@ -72,7 +72,7 @@ namespace FindTheCat.Droid
 			get
 			{
 				DateTime currentTime = DateTime.Now;
-				DateTime creationTime = new DateTime(2015, 1, 1);
+				DateTime creationTime = new DateTime(Constants.COPYRIGHT_YEAR_START, 1, 1);
 				string date = null;
 				if (currentTime.Year > creationTime.Year)
 				{
@@ -96,7 +96,7 @@ namespace FindTheCat.Droid
 
 		public string Publisher
 		{
-            get { return "WeldeNo.com"; }
+            get { return Constants.PUBLISHER; }
 		}
 
         public void ChangeLog()

@@ -128,7 +128,7 @@ namespace FindTheCat.Droid
 
 
 			Flurry.Analytics.FlurryAgent.SetLogEnabled(true);
-			Flurry.Analytics.FlurryAgent.Init(this, "YOUR_FLURRY_API_KEY");
+			Flurry.Analytics.FlurryAgent.Init(this, Constants.FlurryID);
 
 
 		}
@@ -253,7 +253,7 @@ namespace FindTheCat.Droid
 			// reacts to model changes.
 			ViewModel.PropertyChanged+=handlePropertyChanged;		
 			leaderboards.PropertyChanged += leaderboards_PropertyChanged;
-			Flurry.Analytics.FlurryAgent.OnStartSession(this, "YOUR_FLURRY_API_KEY");	
+			Flurry.Analytics.FlurryAgent.OnStartSession(this, Constants.FlurryID);	
 		}
 		protected override void OnStop ()
 		{

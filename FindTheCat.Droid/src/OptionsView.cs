@@ -53,7 +53,7 @@ namespace FindTheCat.Droid
 
             //Flurry
             Flurry.Analytics.FlurryAgent.SetLogEnabled(true);
-            Flurry.Analytics.FlurryAgent.Init(this, "YOUR_FLURRY_API_KEY");
+            Flurry.Analytics.FlurryAgent.Init(this, Constants.FlurryID);
         }
 
         async void leaderboards_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -90,7 +90,7 @@ namespace FindTheCat.Droid
         {
             base.OnStart();
             leaderboards.PropertyChanged += new PropertyChangedEventHandler(leaderboards_PropertyChanged);
-            Flurry.Analytics.FlurryAgent.OnStartSession(this, "YOUR_FLURRY_API_KEY");
+            Flurry.Analytics.FlurryAgent.OnStartSession(this, Constants.FlurryID);
         }
 
         protected override void OnStop()

@@ -39,7 +39,7 @@ namespace FindTheCat.Droid
         {
             base.OnStart();
 
-            Flurry.Analytics.FlurryAgent.OnStartSession(this, "YOUR_FLURRY_API_KEY");
+            Flurry.Analytics.FlurryAgent.OnStartSession(this, Constants.FlurryID);
         }
 
         protected override void OnStop()

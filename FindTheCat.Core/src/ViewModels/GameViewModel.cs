@@ -633,8 +633,8 @@ namespace FindTheCat.Core.ViewModels
 
 		private void playRandomMeow()
 		{
-			// Next(8) gives 0 to 7, matching the eight sounds added in the constructor.
-			var index = random.Next(8);
+			// Picks one of the sounds added in the constructor.
+			var index = random.Next(meows.Count);
 			this.soundManager.PlaySound(meows[index]);
 		}
 
