@@ -54,7 +54,7 @@ namespace FindTheCat.Droid
 
             // Item1 is x and Item2 is y; the same rectangle bounds both the rectangle and the oval
             // outline.
-            rect = new Android.Graphics.RectF(coordinates.TopLeft.Item1, coordinates.TopLeft.Item2, coordinates.BottomRight.Item1, coordinates.BottomRight.Item2);
+            rect = new RectF(coordinates.TopLeft.Item1, coordinates.TopLeft.Item2, coordinates.BottomRight.Item1, coordinates.BottomRight.Item2);
         }
 
         public void DrawRect()
@@ -112,9 +112,6 @@ namespace FindTheCat.Droid
             // The result at this time will be null
             await BitmapFactory.DecodeResourceAsync (context.Resources, resId, options);
 
-            var imageHeight = options.OutHeight;
-            var imageWidth = options.OutWidth;
-
             return options;
         }
 
@@ -132,8 +129,7 @@ namespace FindTheCat.Droid
                 // InSampleSize applied; the size comes from the original resource bounds.
                 mutableBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
                 var imageBytes = ms.ToArray();
-                var bitmapScaled = await BitmapFactory.DecodeByteArrayAsync(imageBytes, 0, imageBytes.Length, options);
-                return bitmapScaled;
+                return await BitmapFactory.DecodeByteArrayAsync(imageBytes, 0, imageBytes.Length, options);
             }
         }
 

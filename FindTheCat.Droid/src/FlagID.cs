@@ -23,8 +23,7 @@ namespace FindTheCat.Droid
 			List<int> tempList = new List<int>();
 			for (int i = 0; i < flagCount; i++)
 			{
-				int findID = context.Resources.GetIdentifier(String.Format("flag_{0}", i.ToString()), "drawable", package);
-				tempList.Add(findID);
+				tempList.Add(context.Resources.GetIdentifier(String.Format("flag_{0}", i.ToString()), "drawable", package));
 			}
 
 			FlagList = tempList;

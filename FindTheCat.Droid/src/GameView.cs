@@ -383,13 +383,12 @@ namespace FindTheCat.Droid
 			}		
 			else if (e.PropertyName == "IsTimesUp") {					
 				if(ViewModel.IsTimesUp){		
-					int id = (int)typeof(Resource.Drawable).GetField("kitty_wins").GetValue(null);	
 					if(imageView.Drawable!=null){
 						imageView.Drawable.Dispose();
 					}
 					soundManager.PauseMusic("sneakycat");
 					soundManager.PlayMusic("catparty");
-					imageView.SetImageResource(id);
+					imageView.SetImageResource(Resource.Drawable.kitty_wins);
 					imageViewAnimation.ZoomOut();										
 					btnRestartLevel.Visibility = ViewStates.Visible;
 					textViewKittyWins.Visibility = ViewStates.Visible;
@@ -448,7 +447,7 @@ namespace FindTheCat.Droid
 			var message = "dialogmessage_game_exit";
 			var title = "dialogtitle_game_exit";				
 			var result = await Mvx.Resolve<IUserInteraction>().ConfirmAsync(message, title);
-			if(result==true)
+			if(result)
 			{
 				showInterstitial();
 				Finish();

@@ -28,9 +28,9 @@ namespace FindTheCat.Droid
 		public Leaderboards()
 		{
 			settings = Mvx.Resolve<IGameSettings>();
-			bgWorkerSubmit.DoWork += new DoWorkEventHandler(BgWorkerSubmit_DoWork);
-			bgWorkerGet.DoWork += new DoWorkEventHandler(BgWorkerGet_DoWork);
-			bgWorkerUpdate.DoWork += new DoWorkEventHandler(BgWorkerUpdate_DoWork);
+			bgWorkerSubmit.DoWork += BgWorkerSubmit_DoWork;
+			bgWorkerGet.DoWork += BgWorkerGet_DoWork;
+			bgWorkerUpdate.DoWork += BgWorkerUpdate_DoWork;
 		}
 
 		BackgroundWorker bgWorkerSubmit = new BackgroundWorker();

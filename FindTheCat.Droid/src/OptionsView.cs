@@ -45,7 +45,7 @@ namespace FindTheCat.Droid
 
             //SpinnerView
             Spinner countrySpinner = FindViewById<Spinner>(Resource.Id.countrySpinner);
-            countrySpinner.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>((object sender, AdapterView.ItemSelectedEventArgs e) => { settings.CountrySetting = e.Position; });
+            countrySpinner.ItemSelected += (sender, e) => { settings.CountrySetting = e.Position; };
 
 			layout = FindViewById<ViewGroup>(Resource.Id.layout);
 
@@ -89,7 +89,7 @@ namespace FindTheCat.Droid
         protected override void OnStart()
         {
             base.OnStart();
-            leaderboards.PropertyChanged += new PropertyChangedEventHandler(leaderboards_PropertyChanged);
+            leaderboards.PropertyChanged += leaderboards_PropertyChanged;
             Flurry.Analytics.FlurryAgent.OnStartSession(this, Constants.FlurryID);
         }
 

@@ -55,9 +55,9 @@ namespace FindTheCat.Droid
 
             // Resolved from the MvvmCross container, so these services must be registered before
             // this activity is created.
-            settings = Cirrious.CrossCore.Mvx.Resolve<IGameSettings>();
-            soundManager = Cirrious.CrossCore.Mvx.Resolve<ISoundManager>();
-            inAppPurchase = Cirrious.CrossCore.Mvx.Resolve<IInAppPurchase>();
+            settings = Mvx.Resolve<IGameSettings>();
+            soundManager = Mvx.Resolve<ISoundManager>();
+            inAppPurchase = Mvx.Resolve<IInAppPurchase>();
             Resources.GetDrawable(Resource.Drawable.bgShop);
 
             this.SetContentView(Resource.Layout.Shop);
@@ -222,7 +222,7 @@ namespace FindTheCat.Droid
             {
                 string dialogTitle = "dialogtitle_purchase_restorefail";
                 string dialogMsg = "dialogmessage_purchase_restorefail";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
+                Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
         }
 
@@ -310,7 +310,7 @@ namespace FindTheCat.Droid
 
                 string dialogTitle = "dialogtitle_purchase_removeads";
                 string dialogMsg = "dialogmessage_purchase_removeads";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
+                Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
         }
 
@@ -338,11 +338,11 @@ namespace FindTheCat.Droid
 
                 string dialogTitle = "dialogtitle_purchase_removeads";
                 string dialogMsg = "dialogmessage_purchase_consumable";
-                Cirrious.CrossCore.Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
+                Mvx.Resolve<IUserInteraction>().Alert(dialogMsg, null, dialogTitle, "OK");
             }
             else 
             {
-                this.ErrorMessage = string.Format(string.Format("There was an error while consuming {0}. Please restart the app and return to this page again.", purchase.ProductId));
+                this.ErrorMessage = string.Format("There was an error while consuming {0}. Please restart the app and return to this page again.", purchase.ProductId);
                 IsError = true;
             }
         }

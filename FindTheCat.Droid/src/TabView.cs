@@ -76,7 +76,7 @@ namespace FindTheCat.Droid
             insaneTab.SetContent(this.CreateIntentFor(TabViewModel.Insane));
             TabHost.AddTab(insaneTab);
 
-            TabHost.TabChanged += new EventHandler<TabHost.TabChangeEventArgs>((object sender, TabHost.TabChangeEventArgs e) =>
+            TabHost.TabChanged += (sender, e) =>
                 {
                     switch (e.TabId)
                     {
@@ -116,7 +116,7 @@ namespace FindTheCat.Droid
                             TabViewModel.Insane.Start(4);
                             break;
                     }
-                });
+                };
         }
 
         protected TabViewModel TabViewModel

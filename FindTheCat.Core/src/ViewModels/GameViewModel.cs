@@ -71,8 +71,8 @@ namespace FindTheCat.Core.ViewModels
 			this.SubmitScore = new MvxCommand(this.SubmitScoreExec);
 			// Each SecondsElapsed change from the timer counts as one tick here; the timer's own
 			// value is never read.
-			gameTimer.PropertyChanged += new PropertyChangedEventHandler(handleTimerPropertyChanged);
-			leaderboards.PropertyChanged += new PropertyChangedEventHandler(leaderboards_PropertyChanged);
+			gameTimer.PropertyChanged += handleTimerPropertyChanged;
+			leaderboards.PropertyChanged += leaderboards_PropertyChanged;
 
 			meows.Add("meow0");
 			meows.Add("meow1");
@@ -123,8 +123,7 @@ namespace FindTheCat.Core.ViewModels
 		/// </summary>
 		private async void useAnswer()
 		{
-			var sound = "click";
-			this.soundManager.PlaySound(sound);
+			this.soundManager.PlaySound("click");
 
 			if (this.IsTimerRunning)
 			{
