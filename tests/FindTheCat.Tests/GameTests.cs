@@ -16,7 +16,7 @@ using Xunit;
 
 namespace FindTheCat.Tests
 {
-    /// <summary>The game screen (issue 6).</summary>
+    /// <summary>The game screen.</summary>
     public class GameTests
     {
         [Fact]

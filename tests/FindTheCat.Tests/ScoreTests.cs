@@ -16,7 +16,7 @@ using Xunit;
 
 namespace FindTheCat.Tests
 {
-    /// <summary>Submit score, leaderboards, update player info against the scores server stand-in (issue 7).</summary>
+    /// <summary>Submit score, leaderboards, update player info against the scores server stand-in.</summary>
     public class ScoreTests
     {
         private static string deviceId;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FindTheCat.Tests
 {
-    /// <summary>The shop against the billing stand-in (issue 8).</summary>
+    /// <summary>The shop against the billing stand-in.</summary>
     public class ShopTests
     {
         private static ShopView Shop { get { return (ShopView)Device.Top; } }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FindTheCat.Tests
 {
-    /// <summary>Start, menus, levels, options, about, settings (issue 5).</summary>
+    /// <summary>Start, menus, levels, options, about, settings.</summary>
     public class StartTests
     {
         [Fact]
